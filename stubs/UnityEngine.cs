@@ -259,7 +259,7 @@ public static class Time
     public static float deltaTime, time, timeScale = 1;
 }
 
-public enum KeyCode { None, Space, Return, Escape, C, M }
+public enum KeyCode { Space, C, M }
 
 public static class Input
 {
