@@ -51,6 +51,7 @@ public static class Scenes
         new GameObject("Time", inGame);
         ig._countDown = new GameObject("CountDown", inGame).AddComponent<UILabel>();
         ig._nitroLines = new GameObject("NitroLines", inGame).AddComponent<UISprite>();
+        ig._nitroLines.gameObject.SetActive(false);
         GameObject table = new GameObject("EndRacePanel", anchor);
         table.AddComponent<EndRaceTable>();
         foreach (string racer in new string[] { "racer1", "racer2" })
