@@ -62,17 +62,18 @@ public class CarCrashSnd : MonoBehaviour
         {
             if (_car.nitroUsing > 0)
             {
-                if (!AS_nitro.isPlaying)
+                if (!AS_nitro.isPlaying && Globals.soundEnabled)
                     AS_nitro.Play();
             }
             else
             {
-                // Stops the nitro loop once and plays the stop clip as a one-shot, leaving the
-                // clip unchanged.
+                // Stops the nitro loop once and, with sound on, plays the stop clip as a one-shot,
+                // leaving the clip unchanged.
                 if (AS_nitro.isPlaying && AS_nitro.clip != nitroStop)
                 {
                     AS_nitro.Stop();
-                    AS_nitro.PlayOneShot(nitroStop);
+                    if (Globals.soundEnabled)
+                        AS_nitro.PlayOneShot(nitroStop);
                 }
             }
         }
@@ -115,7 +116,7 @@ public class CarCrashSnd : MonoBehaviour
             if (!AS_skid.isPlaying)
             {
                 AS_skid.clip = Skid;
-                AS_skid.volume = 0.2f;
+                AS_skid.volume = skidVol = 0.2f;
                 AS_skid.Play();
             }
         }
@@ -126,6 +127,7 @@ public class CarCrashSnd : MonoBehaviour
 
     public void playNitroEmpty()
     {
-        AS_nitro.PlayOneShot(nitroStop);
+        if (Globals.soundEnabled)
+            AS_nitro.PlayOneShot(nitroStop);
     }
 }

@@ -18,7 +18,7 @@ public class Gradient : BaseVertexEffect
 
     public override void ModifyVertices(List<UIVertex> _vertexList)
     {
-        if (!IsActive())
+        if (!IsActive() || _vertexList.Count == 0)
         {
             return;
         }
@@ -29,8 +29,7 @@ public class Gradient : BaseVertexEffect
                 float ymin1 = (_vertexList[0]).position.y;
                 float ymax1 = (_vertexList[0]).position.y;
                 float t1 = 0;
-                // Bounds start at vertex 0, so the scan covers the rest; an empty list would throw
-                // here.
+                // Bounds start at vertex 0, so the scan covers the rest.
                 for (int i1 = num - 1; i1 >= 1; i1--)
                 {
                     t1 = (_vertexList[i1]).position.y;
@@ -43,8 +42,8 @@ public class Gradient : BaseVertexEffect
                         ymin1 = t1;
                     }
                 }
-                // If all vertices share one y this divides by zero.
-                float baseHeight = 1 / (ymax1 - ymin1);       // top = 1, bottom = 0
+                // If all vertices share one y, all blend as the bottom does.
+                float baseHeight = ymax1 > ymin1 ? 1 / (ymax1 - ymin1) : 0;       // top = 1, bottom = 0
                 for (int i2 = num - 1; i2 >= 0; i2--)
                 {
                     UIVertex vt = _vertexList[i2];
@@ -71,7 +70,7 @@ public class Gradient : BaseVertexEffect
                         xmin1 = t2;
                     }
                 }
-                float baseHeight1 = 1 / (xmax1 - xmin1);
+                float baseHeight1 = xmax1 > xmin1 ? 1 / (xmax1 - xmin1) : 0;
                 for (int i2 = num - 1; i2 >= 0; i2--)
                 {
                     UIVertex vt = _vertexList[i2];

@@ -244,7 +244,7 @@ public class JobTests
 
         snd.playTireSnd();
         Frames(3);
-        Assert.Equal(0.1f, skid.volume, 3);
+        Assert.Equal(0.3f, skid.volume, 3);
         for (int i = 0; i < 20; i++)
         {
             snd.playTireSnd();
@@ -374,9 +374,11 @@ public class JobTests
     [Fact]
     public void GradientRunsFromTopToBottom()
     {
-        List<UIVertex> quad = Program.Draw(new GameObject("Label").AddComponent<Gradient>());
+        Gradient gradient = new GameObject("Label").AddComponent<Gradient>();
+        List<UIVertex> quad = Program.Draw(gradient);
         Assert.Equal((Color32)Color.white, quad[3].color);
         Assert.Equal((Color32)Color.black, quad[0].color);
+        gradient.ModifyVertices(new List<UIVertex>());
     }
 
     [Fact]
