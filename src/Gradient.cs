@@ -22,60 +22,60 @@ public class Gradient : BaseVertexEffect
         {
             return;
         }
-        int num = _vertexList.Count;
+        int count = _vertexList.Count;
         switch (GradientType)
         {
             case Type.Vertical:
-                float ymin1 = (_vertexList[0]).position.y;
-                float ymax1 = (_vertexList[0]).position.y;
-                float t1 = 0;
+                float ymin = _vertexList[0].position.y;
+                float ymax = _vertexList[0].position.y;
+                float y = 0;
                 // Bounds start at vertex 0, so the scan covers the rest.
-                for (int i1 = num - 1; i1 >= 1; i1--)
+                for (int i = count - 1; i >= 1; i--)
                 {
-                    t1 = (_vertexList[i1]).position.y;
-                    if (t1 > ymax1)
+                    y = _vertexList[i].position.y;
+                    if (y > ymax)
                     {
-                        ymax1 = t1;
+                        ymax = y;
                     }
-                    else if (t1 < ymin1)
+                    else if (y < ymin)
                     {
-                        ymin1 = t1;
+                        ymin = y;
                     }
                 }
                 // If all vertices share one y, all blend as the bottom does.
-                float baseHeight = ymax1 > ymin1 ? 1 / (ymax1 - ymin1) : 0;       // top = 1, bottom = 0
-                for (int i2 = num - 1; i2 >= 0; i2--)
+                float baseHeight = ymax > ymin ? 1 / (ymax - ymin) : 0;       // top = 1, bottom = 0
+                for (int i = count - 1; i >= 0; i--)
                 {
-                    UIVertex vt = _vertexList[i2];
+                    UIVertex vt = _vertexList[i];
                     // Offset shifts the blend point; the lerp result is clamped, so shifted values
                     // saturate at an end colour.
-                    vt.color = Color32.Lerp(EndColor, StartColor, ((vt.position.y - ymin1) * baseHeight) - Offset);
-                    _vertexList[i2] = vt;
+                    vt.color = Color32.Lerp(EndColor, StartColor, ((vt.position.y - ymin) * baseHeight) - Offset);
+                    _vertexList[i] = vt;
                 }
                 break;
 
             case Type.Horizontal:
-                float xmin1 = (_vertexList[0]).position.x;
-                float xmax1 = (_vertexList[0]).position.x;
-                float t2 = 0;
-                for (int i1 = num - 1; i1 >= 1; i1--)
+                float xmin = _vertexList[0].position.x;
+                float xmax = _vertexList[0].position.x;
+                float x = 0;
+                for (int i = count - 1; i >= 1; i--)
                 {
-                    t2 = (_vertexList[i1]).position.x;
-                    if (t2 > xmax1)
+                    x = _vertexList[i].position.x;
+                    if (x > xmax)
                     {
-                        xmax1 = t2;
+                        xmax = x;
                     }
-                    else if (t2 < xmin1)
+                    else if (x < xmin)
                     {
-                        xmin1 = t2;
+                        xmin = x;
                     }
                 }
-                float baseHeight1 = xmax1 > xmin1 ? 1 / (xmax1 - xmin1) : 0;
-                for (int i2 = num - 1; i2 >= 0; i2--)
+                float baseWidth = xmax > xmin ? 1 / (xmax - xmin) : 0;
+                for (int i = count - 1; i >= 0; i--)
                 {
-                    UIVertex vt = _vertexList[i2];
-                    vt.color = Color32.Lerp(StartColor, EndColor, ((vt.position.x - xmin1) * baseHeight1) - Offset);
-                    _vertexList[i2] = vt;
+                    UIVertex vt = _vertexList[i];
+                    vt.color = Color32.Lerp(StartColor, EndColor, ((vt.position.x - xmin) * baseWidth) - Offset);
+                    _vertexList[i] = vt;
                 }
                 break;
 
