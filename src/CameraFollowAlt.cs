@@ -30,7 +30,7 @@ public class CameraFollowAlt : MonoBehaviour
     public float rotationDamping = 3.0f;
     public float targetHeight = 1.5f;
     protected float hiSpeed = 100;
-    public CameraFollowAlt.camType cameraView;
+    public camType cameraView;
     protected float cameraRotateing = 0;
     protected MCar _car;
     protected float nitroFovTime = 0f;
@@ -165,7 +165,7 @@ public class CameraFollowAlt : MonoBehaviour
             Quaternion currentRotation = Quaternion.Euler(0, currentRotationAngle, 0);
 
             transform.position = target.position;
-            transform.position -= (currentRotation * Vector3.forward * (dist2));
+            transform.position -= currentRotation * Vector3.forward * dist2;
 
             transform.position = new Vector3(transform.position.x, currentHeight, transform.position.z);
 
