@@ -44,7 +44,7 @@ public static class Globals
     public static bool getMuted()
     {
         // Muted only when volume is exactly zero.
-        return VOLUME == 0 ? true : false;
+        return VOLUME == 0;
     }
 
     public static float getVolume()
@@ -208,6 +208,6 @@ public static class Globals
                     break;
             }
         }
-        return (Resources.Load(resName) as Texture);
+        return Resources.Load(resName) as Texture;
     }
 }
