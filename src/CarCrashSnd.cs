@@ -72,8 +72,7 @@ public class CarCrashSnd : MonoBehaviour
                 if (AS_nitro.isPlaying && AS_nitro.clip != nitroStop)
                 {
                     AS_nitro.Stop();
-                    if (Globals.soundEnabled)
-                        AS_nitro.PlayOneShot(nitroStop);
+                    playNitroEmpty();
                 }
             }
         }
